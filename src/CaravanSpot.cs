@@ -13,8 +13,6 @@ namespace CaravanSpot
     /// </summary>
     public class CaravanSpot : Building
     {
-        private Map curMap;
-        
         private static FieldInfo lordJob_meetingPointFieldInfo;
         private static FieldInfo lordToilGatherAnimal_meetingPointFieldInfo;
         private static FieldInfo lordToilGatherItems_meetingPointFieldInfo;
@@ -34,9 +32,6 @@ namespace CaravanSpot
                     existingSpot.Destroy(DestroyMode.Vanish);
                     Messages.Message("Only one caravan spot allowed per map.  Removing old spot.", MessageSound.Negative);
                 }
-                // curMap stays null when no map is visible, and Tick then throws on
-                // curMap.lordManager.
-                curMap = Find.VisibleMap;
             }
 
             if (lordJob_meetingPointFieldInfo == null)
@@ -54,7 +49,7 @@ namespace CaravanSpot
         {
             base.Tick();
 
-            List<Lord> lords = curMap.lordManager.lords;
+            List<Lord> lords = Map.lordManager.lords;
             foreach (Lord lord in lords)
             {
                 LordJob lordJob = lord.LordJob;
