@@ -48,7 +48,7 @@ public static class Game
     public static void Tick(Map map)
     {
         if (Def.Element("tickerType")?.Value == "Normal")
-            map.listerBuildings.allBuildingsColonist.ToList().ForEach(b => b.Tick());
+            map.listerBuildings.allBuildingsColonist.ForEach(b => b.Tick());
     }
 
     public static object MeetingPoint(object o) => o.GetType().GetField("meetingPoint", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(o) ?? "none";

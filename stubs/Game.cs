@@ -27,7 +27,6 @@ namespace Verse
 
     public static class Messages
     {
-        // The game shows the text on screen.
         public static void Message(string text, MessageSound sound) { Console.WriteLine(text); }
     }
 
