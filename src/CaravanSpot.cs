@@ -71,7 +71,7 @@ namespace CaravanSpot
                         LordToil_PrepareCaravan_GatherAnimals toil = (LordToil_PrepareCaravan_GatherAnimals)lordToil;
                         if ((IntVec3)lordToilGatherAnimal_meetingPointFieldInfo.GetValue(toil) != this.Position)
                         {
-                            lordToilGatherAnimal_meetingPointFieldInfo.SetValue(lordToil, this.Position);
+                            lordToilGatherAnimal_meetingPointFieldInfo.SetValue(toil, this.Position);
                             // Duties are rebuilt only after the toil's point actually changed, so
                             // pawns are re-ordered once per move, not every tick.
                             toil.UpdateAllDuties();
@@ -82,14 +82,14 @@ namespace CaravanSpot
                         LordToil_PrepareCaravan_GatherItems toil = (LordToil_PrepareCaravan_GatherItems)lordToil;
                         if ((IntVec3)lordToilGatherItems_meetingPointFieldInfo.GetValue(toil) != this.Position)
                         {
-                            lordToilGatherItems_meetingPointFieldInfo.SetValue(lordToil, this.Position);
+                            lordToilGatherItems_meetingPointFieldInfo.SetValue(toil, this.Position);
                             toil.UpdateAllDuties();
                         }
                     }
                     if (lordToil is LordToil_PrepareCaravan_GatherSlaves)
                     {
                         LordToil_PrepareCaravan_GatherSlaves toil = (LordToil_PrepareCaravan_GatherSlaves)lordToil;
-                        if ((IntVec3)lordToilGatherSlaves_meetingPointFieldInfo.GetValue(lordToil) != this.Position)
+                        if ((IntVec3)lordToilGatherSlaves_meetingPointFieldInfo.GetValue(toil) != this.Position)
                         {
                             lordToilGatherSlaves_meetingPointFieldInfo.SetValue(toil, this.Position);
                             toil.UpdateAllDuties();
